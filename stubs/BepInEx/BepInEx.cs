@@ -77,9 +77,12 @@ namespace BepInEx.Configuration
 
         private readonly FileIniDataParser _parser = new FileIniDataParser();
 
+        private readonly IniData _data;
+
         public ConfigFile(string path)
         {
             _path = path;
+            _data = File.Exists(path) ? _parser.ReadFile(path) : new IniData();
         }
 
         /// <summary>
@@ -88,18 +91,18 @@ namespace BepInEx.Configuration
         /// </summary>
         public ConfigEntry<T> Bind<T>(string section, string key, T defaultValue, string description)
         {
-            var data = File.Exists(_path) ? _parser.ReadFile(_path) : new IniData();
-            var value = data[section][key];
+            var converter = TypeDescriptor.GetConverter(typeof(T));
+            var value = _data[section][key];
 
             if (value != null)
             {
-                return new ConfigEntry<T>((T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromInvariantString(value));
+                return new ConfigEntry<T>((T)converter.ConvertFromInvariantString(value));
             }
 
-            data[section].AddKey(key, TypeDescriptor.GetConverter(typeof(T)).ConvertToInvariantString(defaultValue));
-            data[section].GetKeyData(key).Comments.Add(" " + description);
+            _data[section].AddKey(key, converter.ConvertToInvariantString(defaultValue));
+            _data[section].GetKeyData(key).Comments.Add(" " + description);
             Directory.CreateDirectory(Path.GetDirectoryName(_path));
-            _parser.WriteFile(_path, data);
+            _parser.WriteFile(_path, _data);
 
             return new ConfigEntry<T>(defaultValue);
         }
